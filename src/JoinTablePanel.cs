@@ -1,0 +1,77 @@
+using OblalorGames.CovidRummy;
+using UnityEngine;
+using UnityEngine.UI;
+
+
+/// <summary>
+/// This script is at a panel asking for a password to join table
+/// </summary>
+public class JoinTablePanel : PanelControl
+{
+    #region Fields   
+    public Button btnOk;
+    public Button btnCancel;
+    public GameObject passwordDescription;
+    public InputField input;
+
+    public Text headMessage;
+    public Text differenceMessage;
+    public GameObject wrongPassword;
+
+    ListedTableControl table;
+    #endregion
+
+    #region Methods
+    public override void Initialize()
+    {
+        base.Initialize();
+
+        btnOk.onClick.AddListener(OkClicked);
+        btnCancel.onClick.AddListener(CancelClicked);
+    }
+    public void Show(ListedTableControl _table)
+    {
+        if (!isInitialized) Initialize();
+
+        table = _table;
+
+        if (table.compareText == string.Empty)
+            headMessage.text = gm.localizationManager.GetLocalizedValue("lbj_nodifferingrules");
+        else
+            headMessage.text = gm.localizationManager.GetLocalizedValue("lbj_differingrules");
+
+        differenceMessage.text = table.compareText;
+     
+        if (table.password == string.Empty)
+        {
+            passwordDescription.SetActive(false);
+            input.gameObject.SetActive(false);
+        }
+        else
+        {
+            passwordDescription.SetActive(true);
+            input.gameObject.SetActive(true);
+        }
+
+        wrongPassword.SetActive(false);
+
+        Open();
+    }
+    void OkClicked()
+    {
+        if(table.password == string.Empty || table.password == input.text)
+        {
+            table.Join();
+            Close();
+        }
+        else
+        {
+            wrongPassword.SetActive(true);
+        }
+    }
+    void CancelClicked()
+    {
+        Close();
+    }
+    #endregion
+}
