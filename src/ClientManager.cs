@@ -1,4 +1,3 @@
-using OblalorGames.CovidRummy;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -82,7 +81,7 @@ public class ClientManager : NetworkManager
 
         client.RegisterHandler(ServerMessage.LeaveConfirmId, OnLeaveConfirm);
         client.RegisterHandler(ServerMessage.WrongVersionId, OnWrongVersion);
-        client.RegisterHandler(ServerMessage.ReconnectFailedID, OnReconnectFailed);
+        client.RegisterHandler(ServerMessage.ReconnectFailedId, OnReconnectFailed);
 
         client.RegisterHandler(ServerMessage.StartGameId, OnStartGame);
         client.RegisterHandler(ServerMessage.StartRoundId, OnStartRound);
@@ -93,7 +92,7 @@ public class ClientManager : NetworkManager
 
         client.RegisterHandler(ServerMessage.PlayerRemovedByTimeoutId, OnPlayerRemovedByTimeout);
 
-        client.RegisterHandler(ServerMessage.RecieveMessageConfirmId, OnReceiveMessageConfirm);       
+        client.RegisterHandler(ServerMessage.ReceiveMessageConfirmId, OnReceiveMessageConfirm);       
     }
     void OnClientConnect(NetworkMessage netmsg)
     {

@@ -1,4 +1,3 @@
-using OblalorGames.CovidRummy;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

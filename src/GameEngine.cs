@@ -758,7 +758,7 @@ public class GameEngine : MonoBehaviour {
         else 
             point = int.Parse(rank);
 
-        foreach (ScoringCards scoreCard in ruleSet.scoreCards)
+        foreach (SpecialCard scoreCard in ruleSet.scoreCards)
             if (scoreCard.card == rank + suit || scoreCard.card == rank + "X") {
                 if (scoreCard.rule == Key.scoreCard) // для подсчета
                     point = scoreCard.parameter; 
@@ -770,7 +770,7 @@ public class GameEngine : MonoBehaviour {
                 }
             }
 
-        foreach (SpecialCards spCard in ruleSet.specialCards)
+        foreach (SpecialCard spCard in ruleSet.specialCards)
             if (spCard.card == rank + suit || spCard.card == rank + "X") {
                 if (spCard.rule == Key.anyNext)
                     card.anyNext = true;

@@ -168,9 +168,11 @@ public class GameManager : MonoBehaviour {
     }
 
     public void RemoveSavedGame() {
+        Tools.SetBoolPlayerPref(Pref.isSave, false);
 	}
 
 	public void ContinueSingle() {
+        PlaySingle();
 	}
 
 	public void PlayNewSingle() {

@@ -1,4 +1,3 @@
-using OblalorGames.CovidRummy;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -52,6 +52,7 @@ public class MasterServer : NetworkManager {
 
         StartMaster();
         QualitySettings.vSyncCount = 2;
+        InvokeRepeating("RefreshInfo", 0, 1);
     }
 
     void RefreshInfo() {

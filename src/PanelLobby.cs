@@ -63,7 +63,7 @@ public class PanelLobby : PanelControl
             string s = Application.version.Replace("b", string.Empty);
             request.clientVersion = float.Parse(s);
             request.gameType = PlayerPrefs.GetInt(Key.gameType);
-            ClientManager.instance.client.Send((short)ClientPackageType.packOpenLobby, request);
+            ClientManager.instance.client.Send(ClientMessage.OpenLobbyId, request);
             if (!PlayerPrefs.HasKey("lobbyFirstRun"))
             {
                 lobbyFirstRun.SetActive(true);

@@ -105,13 +105,13 @@ public class RuleControl : MyMonoBehaviour
 
         if (isFirstRun)
         {
-            PlayerPrefsX.SetBool(Key.isLandscape, false);
+            Tools.SetBoolPlayerPref(Key.isLandscape, false);
             PlayerPrefs.SetInt(Key.sound, 2);
-            PlayerPrefsX.SetBool(Key.powerSaving, false);
+            Tools.SetBoolPlayerPref(Key.powerSaving, false);
             PlayerPrefs.SetInt(Key.animationSpeed, 1);
             PlayerPrefs.SetInt(Key.difficulty, 0);
             PlayerPrefs.SetInt(Key.sort, 2);
-            PlayerPrefsX.SetBool(Key.isAutoTurn, false);
+            Tools.SetBoolPlayerPref(Key.isAutoTurn, false);
 
             PlayerPrefs.SetString(Key.playerName, gm.localizationManager.GetLocalizedValue(Key.player));
             PlayerPrefs.SetString(Key.botName1, gm.localizationManager.GetLocalizedValue(Key.flint));

@@ -114,7 +114,7 @@ public class RuleInputField : MyMonoBehaviour
                     ShowCurrentValue();
                 }
 
-                else if (rule == Key.finalScore || rule == Key.finalScoreToWin) ruleControl.ruleSet.score = n;
+                if (rule == Key.finalScore || rule == Key.finalScoreToWin) ruleControl.ruleSet.score = n;
                 else if (rule == Key.nRounds) ruleControl.ruleSet.rounds = n;
                 else if (rule == Key.costJoker) ruleControl.ruleSet.costJoker = n;
                 else if (rule == Key.costA) ruleControl.ruleSet.costA = n;
@@ -122,8 +122,6 @@ public class RuleInputField : MyMonoBehaviour
                 else if (rule == Key.costQ) ruleControl.ruleSet.costQ = n;
                 else if (rule == Key.costJ) ruleControl.ruleSet.costJ = n;
 
-                // This also runs after a correction, but then the corrected value has not been
-                // assigned to the rule set.
                 ruleControl.SaveRuleSet(true);
             }
         }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
+using Unity;
 
 public class ServerMessage
 {
@@ -127,6 +128,24 @@ public class ServerMessage
         public string ruleSet;
         public int[] playersId;
         public string[] playerNames;
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.WritePackedUInt32((uint)msgNo);
+            writer.WritePackedUInt32((uint)playerId);
+            writer.Write(ruleSet);
+            GeneratedNetworkCode._WriteArrayInt32_None(writer, playersId);
+            GeneratedNetworkCode._WriteArrayString_None(writer, playerNames);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            msgNo = (int)reader.ReadPackedUInt32();
+            playerId = (int)reader.ReadPackedUInt32();
+            ruleSet = reader.ReadString();
+            playersId = GeneratedNetworkCode._ReadArrayInt32_None(reader);
+            playerNames = GeneratedNetworkCode._ReadArrayString_None(reader);
+        }
     }
 
     public const short StartRoundId = 110;
@@ -134,6 +153,18 @@ public class ServerMessage
     {
         public int msgNo;
         public Card[] playPile;
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.WritePackedUInt32((uint)msgNo);
+            GeneratedNetworkCode._WriteArrayCard_None(writer, playPile);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            msgNo = (int)reader.ReadPackedUInt32();
+            playPile = GeneratedNetworkCode._ReadArrayCard_None(reader);
+        }
     }
 
     public const short MoveId = 111;
@@ -212,6 +243,30 @@ public class ServerMessage
         public int[] scores;
         public bool[] wasScoreResets;
         public bool[] isGameOvers;
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.WritePackedUInt32((uint)msgNo);
+            writer.WritePackedUInt32((uint)gameState);
+            writer.WritePackedUInt32((uint)winnerId);
+            GeneratedNetworkCode._WriteArrayInt32_Copy1(writer, playerIDs);
+            GeneratedNetworkCode._WriteArrayInt32_Copy2(writer, roundScores);
+            GeneratedNetworkCode._WriteArrayInt32_Copy3(writer, scores);
+            GeneratedNetworkCode._WriteArrayBoolean_None(writer, wasScoreResets);
+            GeneratedNetworkCode._WriteArrayBoolean_Copy1(writer, isGameOvers);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            msgNo = (int)reader.ReadPackedUInt32();
+            gameState = (int)reader.ReadPackedUInt32();
+            winnerId = (int)reader.ReadPackedUInt32();
+            playerIDs = GeneratedNetworkCode._ReadArrayInt32_None(reader);
+            roundScores = GeneratedNetworkCode._ReadArrayInt32_None(reader);
+            scores = GeneratedNetworkCode._ReadArrayInt32_None(reader);
+            wasScoreResets = GeneratedNetworkCode._ReadArrayBoolean_None(reader);
+            isGameOvers = GeneratedNetworkCode._ReadArrayBoolean_None(reader);
+        }
     }
 
     public const short TimeoutCountdownId = 114;

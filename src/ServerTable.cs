@@ -59,7 +59,7 @@ public class ServerTable : MonoBehaviour, ITable
 
         SendStartGame();
 
-        gameEngine.StartGame(players, ruleSet, this);
+        gameEngine.StartGame(players, ruleSet, this, false, false);
 
         nPlayers = ruleSet.nPlayers;
         StartCoroutine(CheckTableIsAlive());
@@ -267,7 +267,7 @@ public class ServerTable : MonoBehaviour, ITable
 
         SendRegistredMessage(msg.msgNo, ServerMessage.EndRoundId, msg);
 
-        if(msg.gameState == (int)GameState.Reconcilation)
+        if(msg.gameState == (int)GameState.EndOfRound)
         {
             StartCoroutine(StartNextRound());
         }
@@ -286,7 +286,7 @@ public class ServerTable : MonoBehaviour, ITable
     IEnumerator StartNextRound()
     {
         yield return new WaitForSeconds(3);
-        StartCoroutine(gameEngine.StartRound());
+        StartCoroutine(gameEngine.StartRound(false));
     }
 
     //Registred Message    

@@ -1,0 +1,205 @@
+// Part of the Unity engine stand-in: Object, the base of everything the engine owns.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int nextInstanceId;
+
+        int instanceId;
+        string objectName = "";
+        // Set when the object is actually destroyed (end of frame); it then compares equal to null.
+        internal bool isDestroyed;
+
+        public Object()
+        {
+            instanceId = ++nextInstanceId;
+        }
+
+        public string name
+        {
+            get { return GetObjectName(); }
+            set { SetObjectName(value); }
+        }
+
+        internal virtual string GetObjectName() { return objectName; }
+        internal virtual void SetObjectName(string value) { objectName = value; }
+
+        public int GetInstanceID() { return instanceId; }
+
+        // ---- Instantiate ----
+
+        public static Object Instantiate(Object original)
+        {
+            return Cloner.Instantiate(original, null, false, true);
+        }
+
+        public static Object Instantiate(Object original, Transform parent)
+        {
+            return Cloner.Instantiate(original, parent, false, false);
+        }
+
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+        {
+            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, false);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            Object copy = Cloner.Instantiate(original, null, false, true);
+            Transform t = Cloner.TransformOf(copy);
+            if (t != null)
+            {
+                t.position = position;
+                t.rotation = rotation;
+            }
+            return copy;
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+        {
+            Object copy = Cloner.Instantiate(original, parent, false, false);
+            Transform t = Cloner.TransformOf(copy);
+            if (t != null)
+            {
+                t.position = position;
+                t.rotation = rotation;
+            }
+            return copy;
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Instantiate((Object)original);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)Instantiate((Object)original, parent);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        {
+            return (T)Instantiate((Object)original, parent, worldPositionStays);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)Instantiate((Object)original, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)Instantiate((Object)original, position, rotation, parent);
+        }
+
+        internal Object CloneShallow()
+        {
+            Object copy = (Object)MemberwiseClone();
+            copy.instanceId = ++nextInstanceId;
+            copy.isDestroyed = false;
+            copy.objectName = objectName + "(Clone)";
+            return copy;
+        }
+
+        // ---- Destroy ----
+
+        /// <summary>Carried out at the end of the frame.</summary>
+        public static void Destroy(Object obj)
+        {
+            if (obj == null)
+                return;
+            EngineLoop.ScheduleDestroy(obj, 0f);
+        }
+
+        public static void Destroy(Object obj, float t)
+        {
+            if (obj == null)
+                return;
+            EngineLoop.ScheduleDestroy(obj, t);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj == null)
+                return;
+            EngineLoop.DestroyNow(obj);
+        }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+        }
+
+        // ---- Find ----
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T));
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            foreach (Object o in EngineLoop.FindActive(type))
+                return o;
+            return null;
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            List<T> found = new List<T>();
+            foreach (Object o in EngineLoop.FindActive(typeof(T)))
+                found.Add((T)o);
+            return found.ToArray();
+        }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            return new List<Object>(EngineLoop.FindActive(type)).ToArray();
+        }
+
+        // ---- null semantics as in Unity ----
+
+        static bool IsAlive(Object o)
+        {
+            return !o.isDestroyed;
+        }
+
+        static bool CompareBaseObjects(Object lhs, Object rhs)
+        {
+            bool lhsNull = (object)lhs == null;
+            bool rhsNull = (object)rhs == null;
+            if (lhsNull && rhsNull)
+                return true;
+            if (rhsNull)
+                return !IsAlive(lhs);
+            if (lhsNull)
+                return !IsAlive(rhs);
+            return ReferenceEquals(lhs, rhs);
+        }
+
+        public static bool operator ==(Object x, Object y) { return CompareBaseObjects(x, y); }
+        public static bool operator !=(Object x, Object y) { return !CompareBaseObjects(x, y); }
+
+        public static implicit operator bool(Object exists)
+        {
+            return !CompareBaseObjects(exists, null);
+        }
+
+        public override bool Equals(object other)
+        {
+            Object o = other as Object;
+            if (o == null && other != null && !(other is Object))
+                return false;
+            return CompareBaseObjects(this, o);
+        }
+
+        public override int GetHashCode() { return instanceId; }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+    }
+}

@@ -1,0 +1,24 @@
+// Part of the Unity engine stand-in: a UI text (no rendering; it keeps the text).
+namespace UnityEngine.UI
+{
+    public class Text : MaskableGraphic
+    {
+        [SerializeField]
+        protected string m_Text = string.Empty;
+
+        [SerializeField]
+        int m_FontSize = 14;
+
+        public virtual string text
+        {
+            get { return m_Text; }
+            set { m_Text = value ?? string.Empty; }
+        }
+
+        public int fontSize
+        {
+            get { return m_FontSize; }
+            set { m_FontSize = value; }
+        }
+    }
+}
