@@ -126,9 +126,8 @@ public static partial class ClientScene
         gm.firstRunPanel = InfoPanel<PanelControl>(canvas, "FirstRun", "Welcome!",
             "Get rid of all your cards first. Play a card of the same suit or rank as the top card; "
             + "special cards change the game. The rules can be changed in Settings.", "OK");
-        Waiting(canvas);
-
         gm.debugText = Ui.Text(canvas, "DebugText", string.Empty);
+        Waiting(canvas);
     }
 
     /// <summary>

@@ -56,7 +56,7 @@ public static partial class ClientScene
         GameObject firstRun = Ui.Hidden(panel, "LobbyFirstRun");
         firstRun.AddComponent<Image>();
         Ui.Text(firstRun, "Text", "Join a table or create your own. The number beside a table counts the rules that differ from yours.");
-        Ui.Button(firstRun, "BtnClose", "OK", () => firstRun.SetActive(false));
+        Ui.Button(firstRun, "BtnOk", "OK", () => firstRun.SetActive(false));
         lobby.lobbyFirstRun = firstRun;
 
         lobby.listedTablePrefab = ListedTablePrefab();
