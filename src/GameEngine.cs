@@ -95,7 +95,8 @@ public class GameEngine : MonoBehaviour {
         // Saved indices must still fit the current players list; a removed player shrinks it and
         // would shift or overflow these indices.
         queue = players[PlayerPrefs.GetInt("saveQueue")];
-        lastGameWinner = players[PlayerPrefs.GetInt("saveLastGameWinner")];
+        int winner = PlayerPrefs.GetInt("saveLastGameWinner"); // -1: a drawn round has no winner
+        lastGameWinner = winner < 0 ? null : players[winner];
         gameState = (GameState)PlayerPrefs.GetInt("saveGameState");
         nDrawCards = PlayerPrefs.GetInt("saveNDrawCards");
         canTakeCard = Tools.GetBoolPlayerPref("saveCanTakeCard");

@@ -67,6 +67,7 @@ public class MessageEndGame : MessageControl {
         if (!isInitialized) {
             Initialize();
         }
+        gameObject.SetActive(true);
         isGameContinue = false;
         text.text = gm.localizationManager.GetLocalizedValue("gbf_disconnectbytimeout");
         GameOver();
