@@ -73,12 +73,25 @@ namespace UnityEngine
             List<Entry> entries = Collect();
             if (entries.Count == 0) return "(nothing shown)";
             StringBuilder sb = new StringBuilder();
-            foreach (Entry entry in entries)
+            for (int i = 0; i < entries.Count; i++)
             {
+                Entry entry = entries[i];
                 if (sb.Length > 0) sb.Append('\n');
                 sb.Append(' ', entry.depth * 2);
                 if (entry.clickable) sb.Append('#').Append(IdOf(entry.gameObject)).Append(' ');
                 sb.Append(entry.text);
+                // A run of clickable siblings that show the same (a stack of cards' backs) takes one line.
+                int last = i;
+                while (last + 1 < entries.Count && entry.clickable && entries[last + 1].clickable
+                    && entries[last + 1].depth == entry.depth && entries[last + 1].text == entry.text)
+                    last++;
+                if (last > i)
+                {
+                    for (int j = i + 1; j <= last; j++) IdOf(entries[j].gameObject);
+                    sb.Append(" (x").Append(last - i + 1).Append(": #").Append(IdOf(entry.gameObject))
+                        .Append("..#").Append(IdOf(entries[last].gameObject)).Append(')');
+                    i = last;
+                }
             }
             return sb.ToString();
         }
@@ -262,8 +275,27 @@ namespace UnityEngine
             }
 
             if (shown != null) return shown + name;
+            if (clickable && !HasClickableInside(go))
+            {
+                // Shown as one control with what its children show (a card shows its face or back).
+                isControl = true;
+                string label = ControlLabel(go);
+                return "Clickable" + (label.Length > 0 ? " " + label : string.Empty) + name;
+            }
             if (clickable) return "Clickable" + name;
             return null;
+        }
+
+        static bool HasClickableInside(GameObject go)
+        {
+            Transform t = go.transform;
+            for (int i = 0; i < t.childCount; i++)
+            {
+                GameObject child = t.GetChild(i).gameObject;
+                if (!child.activeSelf) continue;
+                if (IsControl(child) || Handlers<IPointerClickHandler>(child).Count > 0 || HasClickableInside(child)) return true;
+            }
+            return false;
         }
 
         // What a Button or Toggle shows inside: its texts (quoted) and sprites, not counting controls nested in it.
