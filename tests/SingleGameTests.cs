@@ -71,3 +71,24 @@ public class SavedGameTests
         Assert.Same(gm.hands[0], table.queue);
     }
 }
+
+public class RestartTests
+{
+    [Fact]
+    public void RestartStartsANewGameWhosePlayButtonActsOnce()
+    {
+        GameManager gm = Kit.Menu();
+        Kit.Click(gm.mainMenuPanel.btnPlay);
+        Kit.Run(3f);
+        Kit.Click(gm.gameBoardPanel.btnRestart);
+        Kit.Click(gm.gameBoardPanel.btnRestartConfirm);
+        Kit.Run(0.1f);
+        Kit.Until(() => gm.Table().isPlayerTurn, 60f, "the new game's turn");
+        Assert.Single(gm.GetComponents<Table>());
+
+        int stock = gm.Table().playPile.cardControls.Count;
+        Kit.Click(gm.gameBoardPanel.buttonPlay);
+        Kit.Run(0.05f);
+        Assert.Equal(stock - 1, gm.Table().playPile.cardControls.Count);
+    }
+}
