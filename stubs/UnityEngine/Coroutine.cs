@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool finished;
         internal bool running;
@@ -42,22 +41,18 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
     internal static class Coroutines
     {
         static readonly List<Coroutine> all = new List<Coroutine>();
 
-        public static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        public static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (owner.isDestroyed || owner.gameObject == null || !owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return Coroutine.Finished();
             }
-            Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            Coroutine c = new Coroutine { owner = owner, routine = routine };
             c.stack.Push(routine);
             all.Add(c);
             owner.coroutines.Add(c);
@@ -120,11 +115,6 @@ namespace UnityEngine
                     {
                         c.stack.Push(nested);
                         continue;
-                    }
-                    if (y is WaitForEndOfFrame)
-                    {
-                        c.resumeFrame = Time.frames;
-                        return;
                     }
                     // null and anything else: wait one frame
                     c.resumeFrame = Time.frames + 1;

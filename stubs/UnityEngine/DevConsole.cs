@@ -54,8 +54,6 @@ namespace UnityEngine
                         return Select(rest);
                     case "key":
                         return Key(rest);
-                    case "help":
-                        return Help;
                     default:
                         return "unknown command: " + command + "\n" + Help;
                 }
@@ -102,8 +100,6 @@ namespace UnityEngine
             if (go == null) return error;
             if (!go.activeInHierarchy) return Label(go) + " is not active";
 
-            Dropdown dropdown = go.GetComponent<Dropdown>();
-            if (dropdown != null) return Options(go, dropdown);
             if (go.GetComponent<InputField>() != null) return Label(go) + " is an input field: type " + Ref(go) + " TEXT";
 
             if (!RaycastsReach(go)) return Label(go) + " does not take clicks (a CanvasGroup blocks raycasts)";
@@ -114,20 +110,15 @@ namespace UnityEngine
             if (clickHandlers.Count == 0) return Label(go) + " is not clickable";
 
             Vector2 position = go.transform.position;
-            PointerEventData eventData = new PointerEventData(EventSystem.current);
+            PointerEventData eventData = new PointerEventData(null);
             eventData.position = position;
             eventData.pressPosition = position;
-            eventData.clickCount = 1;
 
-            // As a real click: pointer down, pointer up, then click, each to the handlers on the object.
+            // As a real click: pointer down, then click, each to the handlers on the object.
             StringBuilder errors = new StringBuilder();
             foreach (IPointerDownHandler handler in Handlers<IPointerDownHandler>(go))
             {
                 Send(() => handler.OnPointerDown(eventData), errors);
-            }
-            foreach (IPointerUpHandler handler in Handlers<IPointerUpHandler>(go))
-            {
-                Send(() => handler.OnPointerUp(eventData), errors);
             }
             foreach (IPointerClickHandler handler in clickHandlers)
             {

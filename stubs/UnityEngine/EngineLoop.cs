@@ -17,8 +17,7 @@ namespace UnityEngine
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Object> pendingDestroy = new List<Object>();
-        static readonly List<KeyValuePair<Object, double>> delayedDestroy = new List<KeyValuePair<Object, double>>();
-        static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
 
         public static event Action OnReset;
         public static event Action BeforeFrame;
@@ -47,28 +46,11 @@ namespace UnityEngine
             return roots.ToArray();
         }
 
-        internal static IEnumerable<Object> FindActive(Type type)
-        {
-            foreach (GameObject go in objects.ToArray())
-            {
-                if (go.isDestroyed || !go.activeInHierarchy)
-                    continue;
-                if (type.IsInstanceOfType(go))
-                {
-                    yield return go;
-                    continue;
-                }
-                foreach (Component c in go.components.ToArray())
-                    if (!c.isDestroyed && type.IsInstanceOfType(c))
-                        yield return c;
-            }
-        }
-
         // ---- messages ----
 
-        internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
+        internal static MethodInfo FindMethod(Type type, string name)
         {
-            var key = (type, name, parameterCount);
+            var key = (type, name);
             if (methodCache.TryGetValue(key, out MethodInfo cached))
                 return cached;
             MethodInfo found = null;
@@ -76,7 +58,7 @@ namespace UnityEngine
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (m.Name == name && m.GetParameters().Length == parameterCount && !m.IsGenericMethodDefinition)
+                    if (m.Name == name && m.GetParameters().Length == 0 && !m.IsGenericMethodDefinition)
                     {
                         found = m;
                         break;
@@ -105,7 +87,7 @@ namespace UnityEngine
 
         static void Send(Behaviour b, string message)
         {
-            MethodInfo m = FindMethod(b.GetType(), message, 0);
+            MethodInfo m = FindMethod(b.GetType(), message);
             if (m != null)
                 Call(b, m);
         }
@@ -204,11 +186,9 @@ namespace UnityEngine
 
         // ---- destroy ----
 
-        internal static void ScheduleDestroy(Object obj, float t)
+        internal static void ScheduleDestroy(Object obj)
         {
-            if (t > 0f)
-                delayedDestroy.Add(new KeyValuePair<Object, double>(obj, Time.timeExact + t));
-            else if (!pendingDestroy.Contains(obj))
+            if (!pendingDestroy.Contains(obj))
                 pendingDestroy.Add(obj);
         }
 
@@ -287,14 +267,6 @@ namespace UnityEngine
 
         static void ProcessDestroys()
         {
-            for (int i = delayedDestroy.Count - 1; i >= 0; i--)
-            {
-                if (delayedDestroy[i].Value <= Time.timeExact + TimeEpsilon)
-                {
-                    pendingDestroy.Add(delayedDestroy[i].Key);
-                    delayedDestroy.RemoveAt(i);
-                }
-            }
             int guard = 0;
             while (pendingDestroy.Count > 0 && guard++ < 100)
             {
@@ -325,7 +297,6 @@ namespace UnityEngine
             }
             objects.Clear();
             pendingDestroy.Clear();
-            delayedDestroy.Clear();
             Coroutines.Clear();
             Invokes.Clear();
             Time.Reset();
@@ -400,7 +371,7 @@ namespace UnityEngine
                 {
                     if (c is Behaviour b && b.enabledSent && b.started && !b.isDestroyed && go.activeInHierarchy)
                     {
-                        MethodInfo m = FindMethod(b.GetType(), "Update", 0);
+                        MethodInfo m = FindMethod(b.GetType(), "Update");
                         if (m != null)
                             Call(b, m);
                     }
@@ -478,6 +449,7 @@ namespace UnityEngine
                         Debug.LogException(e);
                     }
                     WriteOut(output);
+                    break; // one input a frame, as a player gives it: what it opens wakes before the next
                 }
                 if (Application.quitRequested)
                     break;

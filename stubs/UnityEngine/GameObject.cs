@@ -21,12 +21,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components)
-                AddComponent(t);
-        }
-
         internal GameObject(string name, bool register)
         {
             goName = name ?? "";
@@ -62,11 +56,6 @@ namespace UnityEngine
                 return true;
             }
         }
-
-        public bool isStatic { get; set; }
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -112,43 +101,12 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c) && !c.isDestroyed)
-                    return c;
-            return null;
-        }
-
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (c.GetType().Name == type && !c.isDestroyed)
-                    return c;
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null && !(component is Object o && o == null);
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
             foreach (Component c in components)
                 if (c is T t && !c.isDestroyed)
                     list.Add(t);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c) && !c.isDestroyed)
-                    list.Add(c);
             return list.ToArray();
         }
 
@@ -164,16 +122,6 @@ namespace UnityEngine
             return list.Count > 0 ? list[0] : default(T);
         }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(rectTransform, includeInactive || !activeInHierarchy, list, true);
-            foreach (Component c in list)
-                if (type.IsInstanceOfType(c))
-                    return c;
-            return null;
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return GetComponentsInChildren<T>(false);
@@ -184,13 +132,6 @@ namespace UnityEngine
             List<T> list = new List<T>();
             CollectInChildren(rectTransform, includeInactive || !activeInHierarchy, list, false);
             return list.ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> all = new List<Component>();
-            CollectInChildren(rectTransform, includeInactive || !activeInHierarchy, all, false);
-            return all.FindAll(c => type.IsInstanceOfType(c)).ToArray();
         }
 
         // Self first, then depth-first in sibling order. A search that starts on an object which is
@@ -216,11 +157,6 @@ namespace UnityEngine
             return false;
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return GetComponentInParent<T>(false);
-        }
-
         public T GetComponentInParent<T>(bool includeInactive)
         {
             includeInactive |= !activeInHierarchy;
@@ -234,66 +170,6 @@ namespace UnityEngine
                     return found;
             }
             return default(T);
-        }
-
-        public Component GetComponentInParent(Type type, bool includeInactive = false)
-        {
-            includeInactive |= !activeInHierarchy;
-            for (Transform t = rectTransform; t != null; t = t.parentTransform)
-            {
-                GameObject go = t.gameObject;
-                if (!includeInactive && !go.activeInHierarchy)
-                    continue;
-                Component found = go.GetComponent(type);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            includeInactive |= !activeInHierarchy;
-            for (Transform t = rectTransform; t != null; t = t.parentTransform)
-            {
-                GameObject go = t.gameObject;
-                if (!includeInactive && !go.activeInHierarchy)
-                    continue;
-                list.AddRange(go.GetComponents<T>());
-            }
-            return list.ToArray();
-        }
-
-        /// <summary>An active object with that name (a path "a/b" is matched against the end of the hierarchy).</summary>
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in EngineLoop.LiveObjects())
-            {
-                if (!go.activeInHierarchy)
-                    continue;
-                if (name.Contains("/"))
-                {
-                    if (EndsWithPath(go.transform, name))
-                        return go;
-                }
-                else if (go.name == name)
-                    return go;
-            }
-            return null;
-        }
-
-        static bool EndsWithPath(Transform t, string path)
-        {
-            bool rooted = path.StartsWith("/");
-            string[] parts = path.Trim('/').Split('/');
-            for (int i = parts.Length - 1; i >= 0; i--)
-            {
-                if (t == null || t.name != parts[i])
-                    return false;
-                t = t.parentTransform;
-            }
-            return !rooted || t == null;
         }
     }
 }

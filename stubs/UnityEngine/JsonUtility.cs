@@ -177,18 +177,6 @@ namespace UnityEngine
             return obj;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null)
-                throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (string.IsNullOrWhiteSpace(json))
-                return;
-            using (JsonDocument doc = Parse(json))
-            {
-                Populate(objectToOverwrite, doc.RootElement, 0);
-            }
-        }
-
         static JsonDocument Parse(string json)
         {
             JsonDocument doc;

@@ -10,13 +10,6 @@ namespace UnityEngine
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
-
         // ---- coroutines ----
 
         /// <summary>Runs the body at once up to its first yield.</summary>
@@ -24,26 +17,7 @@ namespace UnityEngine
         {
             if (routine == null)
                 throw new ArgumentNullException(nameof(routine));
-            return Coroutines.Start(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = EngineLoop.FindMethod(GetType(), methodName, value == null ? 0 : 1);
-            if (m == null)
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return Coroutine.Finished();
-            }
-            IEnumerator routine = m.Invoke(this, value == null ? null : new object[] { value }) as IEnumerator;
-            if (routine == null)
-                return Coroutine.Finished();
-            return Coroutines.Start(this, routine, methodName);
+            return Coroutines.Start(this, routine);
         }
 
         public void StopCoroutine(IEnumerator routine)
@@ -60,13 +34,6 @@ namespace UnityEngine
             if (routine == null || routine.owner != this)
                 return;
             Coroutines.Stop(routine);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-                if (c.methodName == methodName)
-                    Coroutines.Stop(c);
         }
 
         public void StopAllCoroutines()
@@ -94,16 +61,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             Invokes.Cancel(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Invokes.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Invokes.IsInvoking(this, methodName);
         }
     }
 
@@ -133,14 +90,6 @@ namespace UnityEngine
             entries.RemoveAll(e => e.cancelled);
         }
 
-        public static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (Entry e in entries)
-                if (!e.cancelled && ReferenceEquals(e.owner, owner) && (name == null || e.name == name))
-                    return true;
-            return false;
-        }
-
         public static void Clear()
         {
             entries.Clear();
@@ -161,7 +110,7 @@ namespace UnityEngine
                     e.time += e.repeat;
                 else
                     e.cancelled = true;
-                MethodInfo m = EngineLoop.FindMethod(e.owner.GetType(), e.name, 0);
+                MethodInfo m = EngineLoop.FindMethod(e.owner.GetType(), e.name);
                 if (m == null)
                 {
                     Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.name + " couldn't be called.");

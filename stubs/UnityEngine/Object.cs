@@ -1,7 +1,4 @@
 // Part of the Unity engine stand-in: Object, the base of everything the engine owns.
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Object
@@ -33,41 +30,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Cloner.Instantiate(original, null, false, true);
+            return Cloner.Instantiate(original, null, true);
         }
 
         public static Object Instantiate(Object original, Transform parent)
         {
-            return Cloner.Instantiate(original, parent, false, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, false);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object copy = Cloner.Instantiate(original, null, false, true);
-            Transform t = Cloner.TransformOf(copy);
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return copy;
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            Object copy = Cloner.Instantiate(original, parent, false, false);
-            Transform t = Cloner.TransformOf(copy);
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return copy;
+            return Cloner.Instantiate(original, parent, false);
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -78,21 +46,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Instantiate((Object)original, parent);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
         internal Object CloneShallow()
@@ -111,52 +64,11 @@ namespace UnityEngine
         {
             if (obj == null)
                 return;
-            EngineLoop.ScheduleDestroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            if (obj == null)
-                return;
-            EngineLoop.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj == null)
-                return;
-            EngineLoop.DestroyNow(obj);
+            EngineLoop.ScheduleDestroy(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
         {
-        }
-
-        // ---- Find ----
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in EngineLoop.FindActive(type))
-                return o;
-            return null;
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> found = new List<T>();
-            foreach (Object o in EngineLoop.FindActive(typeof(T)))
-                found.Add((T)o);
-            return found.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(EngineLoop.FindActive(type)).ToArray();
         }
 
         // ---- null semantics as in Unity ----
@@ -181,11 +93,6 @@ namespace UnityEngine
 
         public static bool operator ==(Object x, Object y) { return CompareBaseObjects(x, y); }
         public static bool operator !=(Object x, Object y) { return !CompareBaseObjects(x, y); }
-
-        public static implicit operator bool(Object exists)
-        {
-            return !CompareBaseObjects(exists, null);
-        }
 
         public override bool Equals(object other)
         {

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -90,29 +89,6 @@ namespace UnityEngine
             return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            values[key] = value;
-            Write();
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            if (values.TryGetValue(key, out object v))
-            {
-                if (v is float f)
-                    return f;
-                if (v is int i)
-                    return i;
-            }
-            return defaultValue;
-        }
-
         public static void SetString(string key, string value)
         {
             values[key] = value ?? "";
@@ -132,23 +108,6 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             return values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (values.Remove(key))
-                Write();
-        }
-
-        public static void DeleteAll()
-        {
-            values.Clear();
-            Write();
-        }
-
-        public static void Save()
-        {
-            Write();
         }
     }
 }

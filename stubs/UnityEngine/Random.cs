@@ -22,16 +22,5 @@ namespace UnityEngine
                 return min;
             return state.Next(min, max);
         }
-
-        /// <summary>Both ends inclusive.</summary>
-        public static float Range(float min, float max)
-        {
-            return min + (max - min) * value;
-        }
-
-        public static float value
-        {
-            get { return (float)(state.Next(0, 16777217) / 16777216.0); }
-        }
     }
 }

@@ -153,16 +153,7 @@ namespace UnityEngine
     /// <summary>Object.Instantiate: copies a hierarchy and its components' serialized fields.</summary>
     internal static class Cloner
     {
-        public static Transform TransformOf(Object o)
-        {
-            if (o is GameObject go)
-                return go.transform;
-            if (o is Component c)
-                return c.transform;
-            return null;
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool worldSpace, bool keepWorldPose)
+        public static Object Instantiate(Object original, Transform parent, bool keepWorldPose)
         {
             if ((object)original == null || original.isDestroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -182,16 +173,7 @@ namespace UnityEngine
             Transform st = sourceGo.transform;
             if (parent != null)
             {
-                if (worldSpace)
-                {
-                    ct.AttachRaw(parent);
-                    ct.rotation = st.rotation;
-                    ct.position = st.position;
-                }
-                else
-                {
-                    ct.AttachRaw(parent);
-                }
+                ct.AttachRaw(parent);
             }
             else if (keepWorldPose)
             {
@@ -211,8 +193,6 @@ namespace UnityEngine
             GameObject go = new GameObject(sgo.name, true);
             go.activeProcessed = false;
             go.selfActive = sgo.selfActive;
-            go.tag = sgo.tag;
-            go.layer = sgo.layer;
             map[sgo] = go;
             RectTransform rt = (RectTransform)go.transform;
             rt.CopyLocalFrom(source);

@@ -29,18 +29,6 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        // As Unity: removes every listener with the same target and method.
-        protected void RemoveCall(Delegate call)
-        {
-            if (call == null) return;
-            calls.RemoveAll(c => ReferenceEquals(c.Target, call.Target) && c.Method == call.Method);
-        }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
-        }
-
         // The listeners to call now: a copy, so listeners may add or remove listeners while the event runs.
         // A listener whose target is a destroyed UnityEngine.Object is skipped, as in Unity.
         protected List<Delegate> PrepareInvoke()
@@ -68,11 +56,6 @@ namespace UnityEngine.Events
             AddCall(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveCall(call);
-        }
-
         public void Invoke()
         {
             foreach (Delegate call in PrepareInvoke())
@@ -88,11 +71,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveCall(call);
         }
 
         public void Invoke(T0 arg0)

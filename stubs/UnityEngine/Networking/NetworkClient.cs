@@ -12,9 +12,6 @@ namespace UnityEngine.Networking
         internal bool connected;
         NetworkConnection m_Connection;
 
-        public string serverIp = "";
-        public int serverPort;
-
         public NetworkClient()
         {
             NetworkTransport.Hook();
@@ -31,8 +28,6 @@ namespace UnityEngine.Networking
             Disconnect();
             if (!all.Contains(this))
                 all.Add(this);
-            this.serverIp = serverIp;
-            this.serverPort = serverPort;
             m_Connection = NetworkTransport.Connect(this, serverIp, serverPort);
         }
 
@@ -54,11 +49,6 @@ namespace UnityEngine.Networking
         public void RegisterHandler(short msgType, NetworkMessageDelegate handler)
         {
             handlers[msgType] = handler;
-        }
-
-        public void UnregisterHandler(short msgType)
-        {
-            handlers.Remove(msgType);
         }
 
         // Closes the connection; this client's own Disconnect handler is not called.

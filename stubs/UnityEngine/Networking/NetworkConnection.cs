@@ -8,7 +8,6 @@ namespace UnityEngine.Networking
         public int connectionId;
         public string address;
         public bool isReady;
-        public float lastMessageTime;
 
         // Owned by the transport (NetworkTransport.cs); fields the socket threads touch are guarded by its lock.
         internal NetworkClient client;      // null for a connection the server accepted
@@ -36,11 +35,6 @@ namespace UnityEngine.Networking
             if (!isConnected)
                 return false;
             return NetworkTransport.Send(this, msgType, msg);
-        }
-
-        public bool SendByChannel(short msgType, MessageBase msg, int channelId)
-        {
-            return Send(msgType, msg);
         }
 
         // Closes the connection; on the server its Disconnect handler runs in the next frame.

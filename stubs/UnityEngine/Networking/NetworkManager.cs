@@ -6,7 +6,6 @@ namespace UnityEngine.Networking
         public string networkAddress = "localhost";
         public int networkPort = 7777;
         public NetworkClient client;
-        public bool isNetworkActive;
 
         public bool StartServer()
         {
@@ -15,7 +14,6 @@ namespace UnityEngine.Networking
                 Debug.LogError("StartServer listen failed.");
                 return false;
             }
-            isNetworkActive = true;
             return true;
         }
 
@@ -24,12 +22,10 @@ namespace UnityEngine.Networking
             if (!NetworkServer.active)
                 return;
             NetworkServer.Shutdown();
-            isNetworkActive = false;
         }
 
         public NetworkClient StartClient()
         {
-            isNetworkActive = true;
             client = new NetworkClient();
             client.owner = this;
             client.Connect(networkAddress, networkPort);
@@ -38,7 +34,6 @@ namespace UnityEngine.Networking
 
         public void StopClient()
         {
-            isNetworkActive = false;
             if (client != null)
             {
                 client.Disconnect();

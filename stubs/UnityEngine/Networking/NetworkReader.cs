@@ -35,16 +35,9 @@ namespace UnityEngine.Networking
         }
 
         public byte ReadByte() { return (byte)Take(1); }
-        public sbyte ReadSByte() { return (sbyte)Take(1); }
         public bool ReadBoolean() { return Take(1) == 1; }
-        public short ReadInt16() { return (short)Take(2); }
         public ushort ReadUInt16() { return (ushort)Take(2); }
-        public int ReadInt32() { return (int)Take(4); }
-        public uint ReadUInt32() { return (uint)Take(4); }
-        public long ReadInt64() { return (long)Take(8); }
-        public ulong ReadUInt64() { return Take(8); }
         public float ReadSingle() { return BitConverter.UInt32BitsToSingle((uint)Take(4)); }
-        public double ReadDouble() { return BitConverter.UInt64BitsToDouble(Take(8)); }
 
         public byte[] ReadBytes(int count)
         {

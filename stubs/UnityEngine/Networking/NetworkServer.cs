@@ -59,23 +59,6 @@ namespace UnityEngine.Networking
             s_Handlers[msgType] = handler;
         }
 
-        public static void UnregisterHandler(short msgType)
-        {
-            s_Handlers.Remove(msgType);
-        }
-
-        public static void ClearHandlers()
-        {
-            s_Handlers.Clear();
-        }
-
-        // Closes every connection; each one's Disconnect handler runs in the next frame.
-        public static void DisconnectAll()
-        {
-            foreach (NetworkConnection conn in s_Connections.ToArray())
-                conn.Disconnect();
-        }
-
         // Stops listening and closes every connection (the clients see a Disconnect); handlers are forgotten.
         public static void Shutdown()
         {

@@ -436,7 +436,6 @@ namespace UnityEngine.Networking
             }
             else if (c.open && !c.closing)
             {
-                c.lastMessageTime = Time.time;
                 NetworkReader reader = new NetworkReader(e.body, 2);
                 if (client != null)
                     client.Invoke(e.msgType, c, reader);

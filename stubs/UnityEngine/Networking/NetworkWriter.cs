@@ -11,18 +11,11 @@ namespace UnityEngine.Networking
         byte[] m_Buffer = new byte[64];
         int m_Pos;
 
-        public short Position { get { return (short)m_Pos; } }
-
         public byte[] ToArray()
         {
             byte[] copy = new byte[m_Pos];
             Array.Copy(m_Buffer, copy, m_Pos);
             return copy;
-        }
-
-        public void SeekZero()
-        {
-            m_Pos = 0;
         }
 
         void Put(ulong value, int count)
@@ -34,16 +27,11 @@ namespace UnityEngine.Networking
         }
 
         public void Write(byte value) { Put(value, 1); }
-        public void Write(sbyte value) { Put((byte)value, 1); }
         public void Write(bool value) { Put(value ? 1UL : 0UL, 1); }
         public void Write(short value) { Put((ushort)value, 2); }
         public void Write(ushort value) { Put(value, 2); }
         public void Write(int value) { Put((uint)value, 4); }
-        public void Write(uint value) { Put(value, 4); }
-        public void Write(long value) { Put((ulong)value, 8); }
-        public void Write(ulong value) { Put(value, 8); }
         public void Write(float value) { Put(BitConverter.SingleToUInt32Bits(value), 4); }
-        public void Write(double value) { Put(BitConverter.DoubleToUInt64Bits(value), 8); }
 
         public void Write(byte[] buffer, int count)
         {

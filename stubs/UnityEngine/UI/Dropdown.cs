@@ -13,9 +13,6 @@ namespace UnityEngine.UI
             [SerializeField]
             string m_Text;
 
-            [SerializeField]
-            Sprite m_Image;
-
             public OptionData()
             {
             }
@@ -25,27 +22,10 @@ namespace UnityEngine.UI
                 m_Text = text;
             }
 
-            public OptionData(Sprite image)
-            {
-                m_Image = image;
-            }
-
-            public OptionData(string text, Sprite image)
-            {
-                m_Text = text;
-                m_Image = image;
-            }
-
             public string text
             {
                 get { return m_Text; }
                 set { m_Text = value; }
-            }
-
-            public Sprite image
-            {
-                get { return m_Image; }
-                set { m_Image = value; }
             }
         }
 
@@ -56,9 +36,6 @@ namespace UnityEngine.UI
 
         [SerializeField]
         RectTransform m_Template;
-
-        [SerializeField]
-        Text m_CaptionText;
 
         [SerializeField]
         int m_Value;
@@ -76,16 +53,10 @@ namespace UnityEngine.UI
             set { m_Template = value; }
         }
 
-        public Text captionText
-        {
-            get { return m_CaptionText; }
-            set { m_CaptionText = value; RefreshShownValue(); }
-        }
-
         public List<OptionData> options
         {
             get { return m_Options; }
-            set { m_Options = value; RefreshShownValue(); }
+            set { m_Options = value; }
         }
 
         public DropdownEvent onValueChanged
@@ -99,20 +70,14 @@ namespace UnityEngine.UI
         public int value
         {
             get { return m_Value; }
-            set { Set(value, true); }
+            set { Set(value); }
         }
 
-        public void SetValueWithoutNotify(int input)
-        {
-            Set(input, false);
-        }
-
-        void Set(int input, bool sendCallback)
+        void Set(int input)
         {
             if (input == m_Value || options.Count == 0) return;
             m_Value = Mathf.Clamp(input, 0, options.Count - 1);
-            RefreshShownValue();
-            if (sendCallback) m_OnValueChanged.Invoke(m_Value);
+            m_OnValueChanged.Invoke(m_Value);
         }
 
         void Awake()
@@ -120,35 +85,9 @@ namespace UnityEngine.UI
             if (m_Template != null) m_Template.gameObject.SetActive(false);
         }
 
-        void Start()
-        {
-            RefreshShownValue();
-        }
-
-        public void RefreshShownValue()
-        {
-            if (m_CaptionText == null) return;
-            OptionData data = options.Count > 0 ? options[Mathf.Clamp(m_Value, 0, options.Count - 1)] : null;
-            m_CaptionText.text = data != null && data.text != null ? data.text : string.Empty;
-        }
-
         public void AddOptions(List<string> options)
         {
             foreach (string option in options) this.options.Add(new OptionData(option));
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<OptionData> options)
-        {
-            this.options.AddRange(options);
-            RefreshShownValue();
-        }
-
-        public void ClearOptions()
-        {
-            options.Clear();
-            m_Value = 0;
-            RefreshShownValue();
         }
     }
 }

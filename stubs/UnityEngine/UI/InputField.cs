@@ -17,15 +17,6 @@ namespace UnityEngine.UI
         }
 
         [SerializeField]
-        Text m_TextComponent;
-
-        [SerializeField]
-        Graphic m_Placeholder;
-
-        [SerializeField]
-        int m_CharacterLimit;
-
-        [SerializeField]
         string m_Text = string.Empty;
 
         [SerializeField]
@@ -33,26 +24,6 @@ namespace UnityEngine.UI
 
         [SerializeField]
         SubmitEvent m_OnEndEdit = new SubmitEvent();
-
-        // The Text that shows the value, and the graphic shown while the value is empty (both optional).
-        public Text textComponent
-        {
-            get { return m_TextComponent; }
-            set { m_TextComponent = value; UpdateLabel(); }
-        }
-
-        public Graphic placeholder
-        {
-            get { return m_Placeholder; }
-            set { m_Placeholder = value; UpdateLabel(); }
-        }
-
-        // 0 means no limit.
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set { m_CharacterLimit = Math.Max(0, value); }
-        }
 
         public OnChangeEvent onValueChanged
         {
@@ -66,7 +37,7 @@ namespace UnityEngine.UI
             set { m_OnEndEdit = value; }
         }
 
-        // As Unity: a new text (cut to characterLimit) raises onValueChanged; setting the same text does nothing.
+        // As Unity: a new text raises onValueChanged; setting the same text does nothing.
         public string text
         {
             get { return m_Text; }
@@ -83,20 +54,8 @@ namespace UnityEngine.UI
             if (m_Text == value) return;
             if (value == null) value = string.Empty;
             value = value.Replace("\0", string.Empty);
-            m_Text = m_CharacterLimit > 0 && value.Length > m_CharacterLimit ? value.Substring(0, m_CharacterLimit) : value;
+            m_Text = value;
             if (sendCallback) m_OnValueChanged.Invoke(m_Text);
-            UpdateLabel();
-        }
-
-        void OnEnable()
-        {
-            UpdateLabel();
-        }
-
-        void UpdateLabel()
-        {
-            if (m_TextComponent != null) m_TextComponent.text = m_Text;
-            if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
         }
     }
 }
