@@ -117,8 +117,8 @@ public static partial class ClientScene
         Lobby(canvas);
         JoinTable(canvas);
         PlayerName(canvas);
-        gm.statistics = InfoPanel<PanelStatistics>(canvas, "Statistics", "Statistics",
-            "Single games and online games: games played and won.", "Close");
+        gm.statistics = InfoPanel<PanelStatistics>(canvas, "Statistics", "Statistics", string.Empty, "Close");
+        gm.statistics.text = gm.statistics.panel.transform.GetChild(1).GetComponent<Text>();
         gm.shop = InfoPanel<PanelShop>(canvas, "Shop", "Shop", "Nothing to buy.", "Close");
         gm.helpPanel = InfoPanel<PanelControl>(canvas, "Help", "How to play",
             "Play a card that matches the top card of the pile by suit or rank, or a special card. "
@@ -143,7 +143,7 @@ public static partial class ClientScene
     }
 
     /// <summary>
-    /// A panel with a title, a text and one button that closes it (wired in the inspector).
+    /// A panel with a title (child 0), a text (child 1) and one button that closes it (wired in the inspector).
     /// </summary>
     static T InfoPanel<T>(GameObject parent, string name, string title, string text, string close) where T : PanelControl
     {

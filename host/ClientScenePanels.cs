@@ -17,8 +17,9 @@ public static partial class ClientScene
         menu.btnOnline = Ui.Button(panel, "BtnOnline", "Play online");
         menu.btnSettings = Ui.Button(panel, "BtnSettings", "Settings");
         menu.btnGameType = Ui.Button(panel, "BtnGameType", "Game type");
-        // Wired in the inspector: the help panel has no code of its own that opens it.
+        // Wired in the inspector: the help and statistics panels have no code of their own that opens them.
         Ui.Button(panel, "BtnHelp", "How to play", () => gm.helpPanel.Open());
+        Ui.Button(panel, "BtnStatistics", "Statistics", () => gm.statistics.Open());
         menu.btnExit = Ui.Button(panel, "BtnExit", "Exit");
     }
 

@@ -92,3 +92,26 @@ public class RestartTests
         Assert.Equal(stock - 1, gm.Table().playPile.cardControls.Count);
     }
 }
+
+public class StatisticsTests
+{
+    [Fact]
+    public void StatisticsPanelShowsTheWonSingleGameForItsNumberOfPlayers()
+    {
+        GameManager gm = Kit.Menu();
+        Kit.Click(gm.mainMenuPanel.btnPlay);
+        Kit.Until(() => gm.Table() != null, 60f, "the table");
+        int nPlayers = gm.Table().ruleSet.nPlayers;
+        gm.msgEndGame.ShowWin(true, gm.Table(), nPlayers);
+        Kit.Run(3f);
+        Kit.Click(gm.msgEndGame.btnMainMenu);
+        Kit.Run(0.1f);
+
+        Kit.Click(gm.mainMenuPanel.panel.GetComponentsInChildren<Button>().First(b => b.name == "BtnStatistics"));
+        string[] lines = gm.statistics.text.text.Split('\n');
+        Assert.Equal(6, lines.Length);
+        for (int i = 0; i < lines.Length; i++)
+            Assert.Equal((i < 3 ? "Single, " : "Online, ") + (i % 3 + 2) + " players: "
+                + (i == nPlayers - 2 ? "1 game, 1 won" : "0 games, 0 won"), lines[i]);
+    }
+}
