@@ -215,6 +215,7 @@ public class ClientManager : NetworkManager
         msg.playerId = playerId;
 
         client.Send(ClientMessage.LeaveTableId, msg);
+        StartCoroutine(CheckLeaveConfirm(msg));
     }
     IEnumerator CheckLeaveConfirm(ClientMessage.LeaveTable msg)
     {
@@ -263,13 +264,14 @@ public class ClientManager : NetworkManager
         request.nickname = gm.badWordFilter.Filter(Settings.PlayerName());
         client.Send(ClientMessage.CreateTableRequestId, request);
     }
-    public void SendJoinTable(int id, bool _isDefault)
+    public void SendJoinTable(int id, bool _isDefault, string password)
     {
         isDefault = _isDefault;
         status = 3; 
 
         ClientMessage.JoinTableRequest request = new ClientMessage.JoinTableRequest();
         request.tableId = id;
+        request.password = password;
         request.nickname = gm.badWordFilter.Filter(Settings.PlayerName());
         client.Send(ClientMessage.JoinTableRequestId, request);
     }
@@ -285,6 +287,10 @@ public class ClientManager : NetworkManager
             status = 4;
 
             tableId = msg.tableId;
+        }
+        else if (msg.tableId != 0)
+        {
+            GameManager.instance.joinTablePanel.ShowWrongPassword();
         }
         else
         {
@@ -463,7 +469,7 @@ public class ClientManager : NetworkManager
         turn.msgNo = playerTurnMessageNo;
         lastTurnMsg = turn;
 
-        client.Send(ClientMessage.TurnID, turn);
+        Send(ClientMessage.TurnID, turn);
     }
     IEnumerator CheckMessageDelivery()
     {

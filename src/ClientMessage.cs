@@ -60,16 +60,19 @@ public class ClientMessage
         public int tableId;
         
         public string nickname;
+        public string password;
         public override void Serialize(NetworkWriter writer)
         {
             writer.WritePackedUInt32((uint)tableId);
             writer.Write(nickname);
+            writer.Write(password);
         }
 
         public override void Deserialize(NetworkReader reader)
         {
             tableId = (int)reader.ReadPackedUInt32();
             nickname = reader.ReadString();
+            password = reader.ReadString();
         }
     }
 

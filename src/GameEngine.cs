@@ -35,7 +35,7 @@ public class GameEngine : MonoBehaviour {
     private bool isRemoveLastPlayer = false; // удалить игрока, у которого истекло время хода
     private bool isSingle;
 
-    private int round = 0;
+    public int round = 0; // сохраняется
 
     public bool isClockwise; // направление игры // сохраняется
     public Player lastCardPlayer; // не сохраняется при сейве
@@ -95,6 +95,7 @@ public class GameEngine : MonoBehaviour {
         // Saved indices must still fit the current players list; a removed player shrinks it and
         // would shift or overflow these indices.
         queue = players[PlayerPrefs.GetInt("saveQueue")];
+        round = PlayerPrefs.GetInt("saveRound");
         int winner = PlayerPrefs.GetInt("saveLastGameWinner"); // -1: a drawn round has no winner
         lastGameWinner = winner < 0 ? null : players[winner];
         gameState = (GameState)PlayerPrefs.GetInt("saveGameState");
@@ -787,7 +788,7 @@ public class GameEngine : MonoBehaviour {
         float priority = point + 4;
         if (card.rule != string.Empty) {
             if (card.rule == Key.trump)
-				priority =  1 + (-card.scoreIfLastCard)/100 ;
+				priority =  1 + (-card.scoreIfLastCard)/100f ;
             else if (card.rule == Key.cancelDraw) // Отменяет последствия штрафных карт, приоритет самый нижний
                 priority =  2;
             else if (card.wildcard) // меняет масть, приоритет выше чем для мастевой

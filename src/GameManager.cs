@@ -75,10 +75,10 @@ public class GameManager : MonoBehaviour {
 		// Check if instance already exists
         if (instance == null) 
             instance = this; // if not, set instance to this
-        else if (instance != this) // If instance already exists and it's not this:
+        else if (instance != this) { // If instance already exists and it's not this:
             Destroy(gameObject); // Destroy this -- enforce singleton pattern, meaning there can only ever be on (i.e no duplicate game managers when loading new scene)
-        // Also runs for a duplicate that was just queued for destruction; Destroy takes effect at
-        // the end of the frame.
+            return;
+        }
         DontDestroyOnLoad(gameObject); // Sets this to not be destroyed when reloading scene
 
         localizationManager = new LocalizationManager();

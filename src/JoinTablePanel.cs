@@ -58,15 +58,15 @@ public class JoinTablePanel : PanelControl
     }
     void OkClicked()
     {
-        if(table.password == string.Empty || table.password == input.text)
-        {
-            table.Join();
-            Close();
-        }
-        else
-        {
-            wrongPassword.SetActive(true);
-        }
+        table.Join(input.text);
+        Close();
+    }
+    // The server refused the password that OkClicked sent
+    public void ShowWrongPassword()
+    {
+        gm.waitingPanel.Close();
+        Open();
+        wrongPassword.SetActive(true);
     }
     void CancelClicked()
     {

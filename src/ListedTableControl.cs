@@ -257,9 +257,9 @@ public class ListedTableControl : MyMonoBehaviour
     {
         GameManager.instance.joinTablePanel.Show(this);
     }
-    public void Join()
+    public void Join(string _password)
     {
-        ClientManager.instance.SendJoinTable(tableId, isDefault);
+        ClientManager.instance.SendJoinTable(tableId, isDefault, _password);
         GameManager.instance.waitingPanel.Show(1, true);
     }
 }

@@ -107,6 +107,11 @@ public class MasterServer : NetworkManager {
         while (NetworkServer.active) {
             yield return null;
         }
+        isStop = false;
+        // the connections are closed: the old tables go, and StartMaster opens the default ones anew
+        foreach (OpenTable openTable in new List<OpenTable>(openTables)) {
+            CloseTable(openTable);
+        }
         networkPort = int.Parse(inputPort.text);
         StartMaster();
     }
@@ -179,6 +184,7 @@ public class MasterServer : NetworkManager {
     bool isClientVersionRight(float clientVersion, NetworkConnection conn) {
         if (isStop) {
         conn.Disconnect(); // чтобы не подключались новые клиенты
+        return false;
         }
         
         if (clientVersion >= minimumClientVersion) { 
@@ -208,8 +214,10 @@ public class MasterServer : NetworkManager {
         ClientMessage.JoinTableRequest msg = netmsg.ReadMessage<ClientMessage.JoinTableRequest>();
 
         OpenTable openTable = GetOpenTable(msg.tableId);
-        if (openTable != null) {
+        if (openTable != null && (openTable.password == string.Empty || openTable.password == msg.password)) {
             openTable.Join(netmsg.conn, msg.nickname);
+        } else if (openTable != null) {
+            SendJoinResult(false, netmsg.conn, openTable.id); // wrong password
         } else {
             SendJoinResult(false, netmsg.conn, 0);
         }

@@ -50,6 +50,7 @@ public class OpenTable : MonoBehaviour
         if (joinedPlayers.Count == 0 && defaultType != -1)
         {
             StopAllCoroutines();
+            isWaitingTimeOut = false;
             StartCoroutine(CountWaitingTime());
         }
 
@@ -196,7 +197,7 @@ public class OpenTable : MonoBehaviour
         msg.tableName = name;
         msg.ruleSet = JsonUtility.ToJson(ruleSet);
         msg.nCurrentPlayers = joinedPlayers.Count;
-        msg.password = password;
+        msg.password = password == string.Empty ? string.Empty : "*"; // only that there is one: the server checks it
         if (defaultType == -1)
             msg.isDefault = false;
         else

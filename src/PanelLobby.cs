@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -61,7 +62,7 @@ public class PanelLobby : PanelControl
             tables = new List<ListedTableControl>();
             ClientMessage.OpenLobby request = new ClientMessage.OpenLobby();
             string s = Application.version.Replace("b", string.Empty);
-            request.clientVersion = float.Parse(s);
+            request.clientVersion = float.Parse(s, CultureInfo.InvariantCulture);
             request.gameType = PlayerPrefs.GetInt(Key.gameType);
             ClientManager.instance.client.Send(ClientMessage.OpenLobbyId, request);
             if (!PlayerPrefs.HasKey("lobbyFirstRun"))
@@ -85,7 +86,7 @@ public class PanelLobby : PanelControl
         {
             table4Add.transform.SetAsFirstSibling();
             if (isAutoJoinDefault && table4Add.ruleSet.coverReturningTurn == defaultIsCoverReturningTurn)
-                table4Add.Join();
+                table4Add.Join(string.Empty);
         }
     }
     public void ChangeTable(ServerMessage.TableState msg)

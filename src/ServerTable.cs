@@ -409,6 +409,7 @@ public class ServerTable : MonoBehaviour, ITable
 
         if(turnPlayer == remotePlayer)
         {
+            isTimeoutNotificationSent = false;
             if(timeout != null)
             {
                 StopCoroutine(timeout);

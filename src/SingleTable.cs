@@ -197,6 +197,7 @@ public class SingleTable : Table {
         PlayerPrefs.SetInt("saveNDrawCards", nDrawCards);
         Tools.SetBoolPlayerPref("saveCanTakeCard", canTakeCard);
         PlayerPrefs.SetInt("savePassCount", gameEngine.passCount);
+        PlayerPrefs.SetInt("saveRound", gameEngine.round);
         PlayerPrefs.SetString("saveRequiredSuit", requiredSuit);
         PlayerPrefs.SetString("saveRequiredRank", requiredRank);
         PlayerPrefs.SetString("saveRules", JsonUtility.ToJson(ruleSet));

@@ -73,7 +73,7 @@ public class EngineRulesTests
             S(Key.cancelDraw, "5X"), S(Key.drawAndPassNext, "KS", 4), S(Key.wildcard, "WX"));
         r.scoreCards.AddRange(new[] { S(Key.subtractIfLastCard, "QX", 20), S(Key.subtractIfLastCard, "QS", 40) });
         List<Card> deck = Deck(r);
-        Assert.Equal(new[] { 13f, 8f, 14f, 1f, 23f, 26f, 2f }, new[] { "9H", "KH", "AH", "QH", "7S", "KS", "5D" }.Select(i => Find(deck, i).value));
+        Assert.Equal(new[] { 13f, 8f, 14f, 0.8f, 23f, 26f, 2f }, new[] { "9H", "KH", "AH", "QH", "7S", "KS", "5D" }.Select(i => Find(deck, i).value));
         Assert.Equal(40, Find(deck, "QS").scoreIfLastCard);
         Assert.Equal(20, Find(deck, "QH").scoreIfLastCard);
         Assert.Equal(4, Find(deck, "KS").ruleParameter);

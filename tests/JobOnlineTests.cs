@@ -1,26 +1,48 @@
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 
 public class OnlineTests
 {
+    /// <summary>The master server's handler for msgId drops the next message (lost on the way).</summary>
+    static void LoseNext(short msgId, string handler)
+    {
+        NetworkMessageDelegate original = typeof(MasterServer).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+            .CreateDelegate<NetworkMessageDelegate>(MasterServer.instance);
+        NetworkServer.RegisterHandler(msgId, m => NetworkServer.RegisterHandler(msgId, original));
+    }
+
+    static ListedTableControl Listed(GameManager gm, RawPlayer creator)
+    {
+        Kit.Click(gm.mainMenuPanel.btnOnline);
+        Kit.Until(() => gm.lobbyPanel.tables.Count == 3, 5f, "the lobby's tables");
+        return gm.lobbyPanel.tables.First(t => t.tableId == creator.joined[0].tableId);
+    }
+
+    static RawPlayer Creator(int port, string password)
+    {
+        RawPlayer alice = new RawPlayer(port);
+        RuleSet rules = DefaultRules.Get(2);
+        rules.nPlayers = 3;
+        Kit.Run(0.1f);
+        alice.Create("Alice's table", password, rules, "Alice");
+        Kit.Until(() => alice.joined.Count == 1, 5f, "the created table");
+        return alice;
+    }
+
     [Fact]
     public void PrivateTableIsJoinedWithItsPasswordAndACardPlayedIsSeenByBoth()
     {
         int port = Kit.FreePort();
         GameManager gm = Kit.Menu(gameType: 2, port: port, server: true);
         PlayerPrefs.SetString(Key.playerName, "Bob");
-        RawPlayer alice = new RawPlayer(port);
-        RuleSet rules = DefaultRules.Get(2);
-        rules.nPlayers = 3;
-        Kit.Run(0.1f);
-        alice.Create("Alice's table", "pw", rules, "Alice");
-        Kit.Until(() => alice.joined.Count == 1, 5f, "the created table");
-
-        Kit.Click(gm.mainMenuPanel.btnOnline);
-        Kit.Until(() => gm.lobbyPanel.tables.Count == 3, 5f, "the lobby's tables");
-        ListedTableControl listed = gm.lobbyPanel.tables.First(t => t.tableId == alice.joined[0].tableId);
+        RawPlayer alice = Creator(port, "pw");
+        ListedTableControl listed = Listed(gm, alice);
+        Assert.DoesNotContain("pw", listed.password);
         Assert.Equal(2, gm.lobbyPanel.tables.Count(t => t.isDefault && t.gameObject.activeSelf));
         Assert.False(listed.gameObject.activeSelf);
         gm.lobbyPanel.toggleShowPrivate.isOn = true;
@@ -29,7 +51,8 @@ public class OnlineTests
         Kit.Click(listed.transform.GetChild(0).GetComponent<Button>());
         gm.joinTablePanel.input.text = "wrong";
         Kit.Click(gm.joinTablePanel.btnOk);
-        Assert.True(gm.joinTablePanel.wrongPassword.activeSelf);
+        Kit.Until(() => gm.joinTablePanel.wrongPassword.activeSelf, 5f, "the password refused");
+        Assert.False(alice.startEnabled);
         gm.joinTablePanel.input.text = "pw";
         Kit.Click(gm.joinTablePanel.btnOk);
         Kit.Until(() => alice.startEnabled, 5f, "Start offered to the creator");
@@ -52,6 +75,63 @@ public class OnlineTests
         Kit.Run(0.5f);
         Assert.Contains(table.discardPile.cardControls, c => c.card.id == played.cardId);
         Assert.DoesNotContain(table.hands[0].cardControls, c => c.card.id == played.cardId);
+
+        // A turn or a leave lost on the way is sent again, well before the turn times out.
+        Kit.Until(() =>
+        {
+            if (alice.MyTurn())
+                alice.Pass();
+            return table.isPlayerTurn && !alice.MyTurn() && table.gameState != GameState.EndOfRound;
+        }, 60f, "Bob's turn");
+        int moves = alice.moves.Max(m => m.msgNo);
+        LoseNext(ClientMessage.TurnID, "OnTurn");
+        Human.Move(gm);
+        Kit.Run(1.5f);
+        Assert.Contains(alice.moves, m => m.msgNo > moves && (m.sourcePileId == bob || m.targetPileId == bob));
+        LoseNext(ClientMessage.LeaveTableId, "OnLeaveTable");
+        Kit.Click(gm.gameBoardPanel.btnMainMenu);
+        Kit.Click(gm.gameBoardPanel.btnMainMenuConfirm);
+        Kit.Until(() => ClientManager.instance.client == null, 3f, "the leave confirmed");
+    }
+
+    [Fact]
+    public void APlayerWhoseTurnsTimeOutIsToldHeWasRemoved()
+    {
+        int port = Kit.FreePort();
+        GameManager gm = Kit.Menu(gameType: 2, port: port, server: true);
+        PlayerPrefs.SetString(Key.playerName, "Bob");
+        RawPlayer alice = Creator(port, string.Empty);
+        Kit.Click(Listed(gm, alice).transform.GetChild(0).GetComponent<Button>());
+        Kit.Click(gm.joinTablePanel.btnOk);
+        Kit.Until(() => alice.startEnabled, 5f, "Start offered to the creator");
+        alice.client.Send(ClientMessage.StartCustomGameId, new ClientMessage.StartCustomGame { tableId = alice.joined[0].tableId });
+
+        string removed = gm.localizationManager.GetLocalizedValue("gbf_disconnectbytimeout");
+        Kit.Until(() =>
+        {
+            if (alice.MyTurn())
+                alice.Pass();
+            return gm.msgEndGame.gameObject.activeSelf && gm.msgEndGame.text.text == removed;
+        }, 180f, "the removal shown");
+    }
+
+    [Fact]
+    public void LobbyOpensWhereTheDecimalSeparatorIsAComma()
+    {
+        int port = Kit.FreePort();
+        GameManager gm = Kit.Menu(gameType: 2, port: port, server: true);
+        PlayerPrefs.SetString(Key.playerName, "Bob");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
+        {
+            Kit.Click(gm.mainMenuPanel.btnOnline);
+            Kit.Until(() => gm.lobbyPanel.tables.Count == 2, 5f, "the lobby's tables");
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
 

@@ -217,6 +217,37 @@ public class ServerTableTests
         Assert.Equal(2, b.Last<StartGame>().playersId.Length);
         Assert.Equal(2, server.openTables.Count);
         Assert.DoesNotContain(server.openTables, t => t.id == defaultId);
+
+        // A lone player who waited out the 30 s and left leaves a full wait for the next ones.
+        defaultId = server.openTables[1].id;
+        a = new Peer(port);
+        a.Join(defaultId);
+        Kit.Run(31f);
+        a.Send(CancelTableJoiningId, new CancelTableJoining { tableId = defaultId });
+        a.Join(defaultId);
+        b = new Peer(port);
+        b.Join(defaultId);
+        Kit.Run(25f);
+        Assert.Null(b.Last<StartGame>());
+        Kit.Run(6f);
+        Assert.NotNull(b.Last<StartGame>());
+    }
+
+    [Fact]
+    public void StopTurnsNewPlayersAwayAndRestartOpensTheDefaultTablesOnce()
+    {
+        MasterServer server = Server(out int port);
+        server.btnStop.onClick.Invoke();
+        Peer p = new Peer(port);
+        p.Send(OpenLobbyId, new OpenLobby { clientVersion = 1.0f, gameType = 2 });
+        Assert.Empty(server.lobbyPlayers[2]);
+
+        server.btnRestart.onClick.Invoke();
+        Kit.Run(0.5f);
+        Assert.Equal(2, server.openTables.Count);
+        p = new Peer(port);
+        p.Send(OpenLobbyId, new OpenLobby { clientVersion = 1.0f, gameType = 2 });
+        Assert.Equal(2, p.All<TableList>().Count);
     }
 
     [Fact]
@@ -273,6 +304,8 @@ public class ServerTableTests
         List<Peer> rest = new List<Peer>(Game(port, 3));
         Peer leaver = OnTurn(rest);
         rest.Remove(leaver);
+        Kit.Run(9f);
+        int warned = rest[0].Last<TimeoutCountdown>().msgNo;
         Leave(leaver);
         Kit.Run(1f);
         Assert.False(leaver.Last<LeaveConfirm>().isDisconnectByTimeout);
@@ -280,6 +313,9 @@ public class ServerTableTests
         Assert.Null(leaver.Last<PlayerRemovedByTimeout>());
         Peer next = OnTurn(rest);
         Assert.NotNull(next);
+        // The next player idle on turn is warned as well.
+        Kit.Run(9f);
+        Assert.True(next.Last<TimeoutCountdown>().msgNo > warned);
 
         rest.Remove(next);
         Leave(rest[0]);

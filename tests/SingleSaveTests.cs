@@ -85,4 +85,29 @@ public class SingleSaveTests
         Assert.Equal(GameState.EndOfRound, table.gameState);
         Assert.True(table.isPlayerTurn);
     }
+
+    [Fact]
+    public void FixedRoundsGameLoadedBetweenRoundsEndsAfterItsLastRound()
+    {
+        string data = Kit.NewData();
+        GameManager gm = Kit.Client(data);
+        PlayerPrefs.SetInt(Key.gameType, 3);
+        gm.ruleControl.LoadRuleSet();
+        gm.ruleControl.ruleSet.rounds = 2;
+        gm.ruleControl.SaveRuleSet(false);
+        SingleTable table = Play(gm);
+        table.gameEngine.StartCoroutine(table.gameEngine.EndOfRound(false));
+        Kit.Run(3f);
+        Assert.Equal(GameState.EndOfRound, table.gameState);
+
+        gm = Kit.Client(data);
+        gm.ContinueSingle();
+        Kit.Run(3f);
+        table = gm.GetComponent<SingleTable>();
+        table.PressButtonPlay();
+        Kit.Until(() => table.isPlayerTurn && table.gameState != GameState.EndOfRound, 60f, "the second round");
+        table.gameEngine.StartCoroutine(table.gameEngine.EndOfRound(false));
+        Kit.Run(3f);
+        Assert.Equal(GameState.EndOfGame, table.gameState);
+    }
 }
