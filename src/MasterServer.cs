@@ -69,26 +69,26 @@ public class MasterServer : NetworkManager {
         NetworkServer.RegisterHandler(MsgType.Connect, OnServerConnect);
         NetworkServer.RegisterHandler(MsgType.Disconnect, OnServerDisconnect);
         NetworkServer.RegisterHandler(MsgType.Error, OnServerError);
-        NetworkServer.RegisterHandler(200, OnOpenLobbyMessage);
-        NetworkServer.RegisterHandler(201, OnCreateTableRequest);
-        NetworkServer.RegisterHandler(202, OnJoinTableRequest);
-        NetworkServer.RegisterHandler(204, OnCancelTableJoining);
-        NetworkServer.RegisterHandler(206, OnStartCustomGameRequest);
-        NetworkServer.RegisterHandler(210, OnLeaveTable);
-        NetworkServer.RegisterHandler(212, OnTurn);
-        NetworkServer.RegisterHandler(213, OnReceiveConfirm);
-        NetworkServer.RegisterHandler(211, OnClientReconnected);
+        NetworkServer.RegisterHandler(ClientMessage.OpenLobbyId, OnOpenLobbyMessage);
+        NetworkServer.RegisterHandler(ClientMessage.CreateTableRequestId, OnCreateTableRequest);
+        NetworkServer.RegisterHandler(ClientMessage.JoinTableRequestId, OnJoinTableRequest);
+        NetworkServer.RegisterHandler(ClientMessage.CancelTableJoiningId, OnCancelTableJoining);
+        NetworkServer.RegisterHandler(ClientMessage.StartCustomGameId, OnStartCustomGameRequest);
+        NetworkServer.RegisterHandler(ClientMessage.LeaveTableId, OnLeaveTable);
+        NetworkServer.RegisterHandler(ClientMessage.TurnID, OnTurn);
+        NetworkServer.RegisterHandler(ClientMessage.RecieveConfirmId, OnReceiveConfirm);
+        NetworkServer.RegisterHandler(ClientMessage.ReconnectedID, OnClientReconnected);
 
-        StartDefaultGame(20);
-        StartDefaultGame(21);
+        StartDefaultGame(DefaultRules.DEFAULT_TABLE);
+        StartDefaultGame(DefaultRules.DEFAULT_TABLE_OLD);
     }
 
     public void StartDefaultGame(int type) { // стандартная игра, которая присутствует всегда
-        GameObject go = Instantiate(openTablePrefab) as GameObject;
+        GameObject go = Instantiate(openTablePrefab);
         OpenTable table = go.GetComponent<OpenTable>();
 
         string tableName;
-        if (type == 20) {
+        if (type == DefaultRules.DEFAULT_TABLE) {
             tableName = "По умолчанию";
         } else {
             tableName = "Стандартные";
@@ -149,7 +149,7 @@ public class MasterServer : NetworkManager {
         if (serverTable != null) {
             serverTable.ClientReconnect(netmsg.conn, msg.playerId);                
         } else {
-            netmsg.conn.Send(108, new ServerMessage.Empty()); // стол был закрыт во время разрыва соединения, отправляем на выход            
+            netmsg.conn.Send(ServerMessage.ReconnectFailedId, new ServerMessage.Empty()); // стол был закрыт во время разрыва соединения, отправляем на выход            
         }            
     }
 
@@ -177,7 +177,7 @@ public class MasterServer : NetworkManager {
                 }
             }
         } else {
-            netmsg.conn.Send(107, new ServerMessage.Empty());
+            netmsg.conn.Send(ServerMessage.WrongVersionId, new ServerMessage.Empty());
         }
     }
 
@@ -204,7 +204,7 @@ public class MasterServer : NetworkManager {
             tableName = msg.tableName;
         }
 
-        GameObject go = Instantiate(openTablePrefab) as GameObject;       
+        GameObject go = Instantiate(openTablePrefab);       
         OpenTable openTable = go.GetComponent<OpenTable>();
         openTable.Set(tableId, tableName, msg.password, JsonUtility.FromJson<RuleSet>(msg.ruleSet), netmsg.conn, msg.nickname, -1);
         openTables.Add(openTable);
@@ -227,7 +227,7 @@ public class MasterServer : NetworkManager {
         ServerMessage.TableJoined msg = new ServerMessage.TableJoined();
         msg.isJoined = success;
         msg.tableId = tableId;
-        conn.Send(103, msg);
+        conn.Send(ServerMessage.TableJoinedId, msg);
     }
 
     // если игрок передумал и отменил присоединение к столу
@@ -270,7 +270,7 @@ public class MasterServer : NetworkManager {
             RemoveLobbyPlayerIfExist(joinedPlayer.conn);
         }
 
-        GameObject go = Instantiate(tablePrefab) as GameObject;
+        GameObject go = Instantiate(tablePrefab);
         ServerTable serverTable = go.GetComponent<ServerTable>();
         activeTables.Add(serverTable);
         serverTable.StartTable(openTable);
@@ -297,7 +297,7 @@ public class MasterServer : NetworkManager {
         } else {
             ServerMessage.LeaveConfirm ms = new ServerMessage.LeaveConfirm();
             ms.isDisconnectByTimeout = false;
-            netmsg.conn.Send(106, ms);    // стол, вероятно, был закрыт по какой-то причине                    
+            netmsg.conn.Send(ServerMessage.LeaveConfirmId, ms);    // стол, вероятно, был закрыт по какой-то причине                    
         }
     }
 

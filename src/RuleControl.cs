@@ -106,7 +106,7 @@ public class RuleControl : MyMonoBehaviour
         if (isFirstRun)
         {
             Tools.SetBoolPlayerPref(Key.isLandscape, false);
-            PlayerPrefs.SetInt(Key.sound, 2);
+            PlayerPrefs.SetInt(Key.sound, SoundManager.SOUND_ON);
             Tools.SetBoolPlayerPref(Key.powerSaving, false);
             PlayerPrefs.SetInt(Key.animationSpeed, 1);
             PlayerPrefs.SetInt(Key.difficulty, 0);

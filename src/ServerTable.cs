@@ -285,7 +285,7 @@ public class ServerTable : MonoBehaviour, ITable
 
     IEnumerator StartNextRound()
     {
-        yield return new WaitForSeconds(3);
+        yield return new WaitForSeconds(pauseBetweenRounds);
         StartCoroutine(gameEngine.StartRound(false));
     }
 
