@@ -1,10 +1,8 @@
-using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.Networking;
 
 namespace Unity
 {
-	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class GeneratedNetworkCode
 	{
 		/// <summary>
@@ -19,13 +17,13 @@ namespace Unity
 				writer.Write((ushort)0);
 				return;
 			}
-			ushort num = (ushort)value.Length;
-			writer.Write(num);
-			for (ushort num2 = 0; num2 < num; num2 += 1)
+			ushort count = (ushort)value.Length;
+			writer.Write(count);
+			for (ushort i = 0; i < count; i += 1)
 			{
 				// A negative int becomes a large uint here, for example -1 as 4294967295, which
 				// packs to the longest encoding. The reader's int cast restores -1.
-				writer.WritePackedUInt32((uint)value[(int)num2]);
+				writer.WritePackedUInt32((uint)value[i]);
 			}
 		}
 
@@ -37,11 +35,11 @@ namespace Unity
 				return;
 			}
 			// The count is cast to ushort, so the array must hold at most 65535 strings.
-			ushort num = (ushort)value.Length;
-			writer.Write(num);
-			for (ushort num2 = 0; num2 < num; num2 += 1)
+			ushort count = (ushort)value.Length;
+			writer.Write(count);
+			for (ushort i = 0; i < count; i += 1)
 			{
-				writer.Write(value[(int)num2]);
+				writer.Write(value[i]);
 			}
 		}
 
@@ -49,30 +47,30 @@ namespace Unity
 		{
 			// Reads the 16-bit count written by _WriteArrayInt32_None, and a count of 0 yields a
 			// fresh empty array, never null.
-			ushort num = reader.ReadUInt16();
-			if (num == 0)
+			ushort count = reader.ReadUInt16();
+			if (count == 0)
 			{
 				return new int[0];
 			}
-			int[] array = new int[num];
-			for (ushort num2 = 0; num2 < num; num2 += 1)
+			int[] array = new int[count];
+			for (ushort i = 0; i < count; i += 1)
 			{
-				array[(int)num2] = (int)reader.ReadPackedUInt32();
+				array[i] = (int)reader.ReadPackedUInt32();
 			}
 			return array;
 		}
 
 		public static string[] _ReadArrayString_None(NetworkReader reader)
 		{
-			ushort num = reader.ReadUInt16();
-			if (num == 0)
+			ushort count = reader.ReadUInt16();
+			if (count == 0)
 			{
 				return new string[0];
 			}
-			string[] array = new string[num];
-			for (ushort num2 = 0; num2 < num; num2 += 1)
+			string[] array = new string[count];
+			for (ushort i = 0; i < count; i += 1)
 			{
-				array[(int)num2] = reader.ReadString();
+				array[i] = reader.ReadString();
 			}
 			return array;
 		}
@@ -106,11 +104,11 @@ namespace Unity
 				writer.Write((ushort)0);
 				return;
 			}
-			ushort uintValue = (ushort)value.Length;
-			writer.Write(uintValue);
-			for (ushort num = 0; num < uintValue; num += 1)
+			ushort count = (ushort)value.Length;
+			writer.Write(count);
+			for (ushort i = 0; i < count; i += 1)
 			{
-				GeneratedNetworkCode._WriteCard_None(writer, value[(int)num]);
+				GeneratedNetworkCode._WriteCard_None(writer, value[i]);
 			}
 		}
 
@@ -142,15 +140,15 @@ namespace Unity
 		{
 			// A count of 0 returns an empty array, so a null array sent by the writer arrives as
 			// empty.
-			ushort num = reader.ReadUInt16();
-			if (num == 0)
+			ushort count = reader.ReadUInt16();
+			if (count == 0)
 			{
 				return new Card[0];
 			}
-			Card[] array = new Card[num];
-			for (ushort num2 = 0; num2 < num; num2 += 1)
+			Card[] array = new Card[count];
+			for (ushort i = 0; i < count; i += 1)
 			{
-				array[(int)num2] = GeneratedNetworkCode._ReadCard_None(reader);
+				array[i] = GeneratedNetworkCode._ReadCard_None(reader);
 			}
 			return array;
 		}
@@ -166,11 +164,11 @@ namespace Unity
 				writer.Write((ushort)0);
 				return;
 			}
-			ushort num = (ushort)value.Length;
-			writer.Write(num);
-			for (ushort num2 = 0; num2 < num; num2 += 1)
+			ushort count = (ushort)value.Length;
+			writer.Write(count);
+			for (ushort i = 0; i < count; i += 1)
 			{
-				writer.WritePackedUInt32((uint)value[(int)num2]);
+				writer.WritePackedUInt32((uint)value[i]);
 			}
 		}
 
@@ -181,11 +179,11 @@ namespace Unity
 				writer.Write((ushort)0);
 				return;
 			}
-			ushort num = (ushort)value.Length;
-			writer.Write(num);
-			for (ushort num2 = 0; num2 < num; num2 += 1)
+			ushort count = (ushort)value.Length;
+			writer.Write(count);
+			for (ushort i = 0; i < count; i += 1)
 			{
-				writer.WritePackedUInt32((uint)value[(int)num2]);
+				writer.WritePackedUInt32((uint)value[i]);
 			}
 		}
 
@@ -196,11 +194,11 @@ namespace Unity
 				writer.Write((ushort)0);
 				return;
 			}
-			ushort num = (ushort)value.Length;
-			writer.Write(num);
-			for (ushort num2 = 0; num2 < num; num2 += 1)
+			ushort count = (ushort)value.Length;
+			writer.Write(count);
+			for (ushort i = 0; i < count; i += 1)
 			{
-				writer.WritePackedUInt32((uint)value[(int)num2]);
+				writer.WritePackedUInt32((uint)value[i]);
 			}
 		}
 
@@ -215,11 +213,11 @@ namespace Unity
 				writer.Write((ushort)0);
 				return;
 			}
-			ushort num = (ushort)value.Length;
-			writer.Write(num);
-			for (ushort num2 = 0; num2 < num; num2 += 1)
+			ushort count = (ushort)value.Length;
+			writer.Write(count);
+			for (ushort i = 0; i < count; i += 1)
 			{
-				writer.Write(value[(int)num2]);
+				writer.Write(value[i]);
 			}
 		}
 
@@ -230,11 +228,11 @@ namespace Unity
 				writer.Write((ushort)0);
 				return;
 			}
-			ushort num = (ushort)value.Length;
-			writer.Write(num);
-			for (ushort num2 = 0; num2 < num; num2 += 1)
+			ushort count = (ushort)value.Length;
+			writer.Write(count);
+			for (ushort i = 0; i < count; i += 1)
 			{
-				writer.Write(value[(int)num2]);
+				writer.Write(value[i]);
 			}
 		}
 
@@ -243,15 +241,15 @@ namespace Unity
 		/// </summary>
 		public static bool[] _ReadArrayBoolean_None(NetworkReader reader)
 		{
-			ushort num = reader.ReadUInt16();
-			if (num == 0)
+			ushort count = reader.ReadUInt16();
+			if (count == 0)
 			{
 				return new bool[0];
 			}
-			bool[] array = new bool[num];
-			for (ushort num2 = 0; num2 < num; num2 += 1)
+			bool[] array = new bool[count];
+			for (ushort i = 0; i < count; i += 1)
 			{
-				array[(int)num2] = reader.ReadBoolean();
+				array[i] = reader.ReadBoolean();
 			}
 			return array;
 		}
