@@ -60,11 +60,11 @@ public class Bot
 
     private int AdditionalValueForEasyDifficulty(Card card)
     {
-        List<Card> botCards = table.hands[0].player.cards;
+        List<Card> humanCards = table.hands[0].player.cards;
         int additional = 0;
-        for (int j = 0; j < botCards.Count; j++)
+        for (int j = 0; j < humanCards.Count; j++)
         {
-            if (card.rule == Key.drawAndPassNext || ((botCards[j].suit == card.suit || botCards[j].rank == card.rank) && card.rule != Key.mustBeCovered && card.rule != Key.trump && !table.ruleSet.oneTurnSameRank))
+            if (card.rule == Key.drawAndPassNext || ((humanCards[j].suit == card.suit || humanCards[j].rank == card.rank) && card.rule != Key.mustBeCovered && card.rule != Key.trump && !table.ruleSet.oneTurnSameRank))
             {
                 if (PlayerPrefs.GetInt(Key.difficulty) == 0)
                     additional = 9;

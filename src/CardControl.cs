@@ -18,7 +18,7 @@ public class CardControl : MyMonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     private Quaternion targetRotation = Quaternion.Euler(0f, 180f, 0f);
     private bool isMove = false;
 
-    // Set from CompTable, ClientTable
+    // Set from SingleTable, ClientTable
     public Card card;
     public Table table;
 

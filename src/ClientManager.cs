@@ -237,7 +237,7 @@ public class ClientManager : NetworkManager
 
             ClientMessage.CancelTableJoining msg = new ClientMessage.CancelTableJoining();
             msg.tableId = tableId;
-            bool ok = client.Send(ClientMessage.CancelTableJoiningId, msg);
+            client.Send(ClientMessage.CancelTableJoiningId, msg);
 
             lobby.LobbyOpened();
         }
@@ -483,7 +483,7 @@ public class ClientManager : NetworkManager
     }
     void OnReceiveMessageConfirm(NetworkMessage netmsg)
     {
-        var msg = netmsg.ReadMessage<ServerMessage.RecieveMessageConfirm>();
+        netmsg.ReadMessage<ServerMessage.RecieveMessageConfirm>();
 
         // message is confirmed
         lastTurnMsg = null;

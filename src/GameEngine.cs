@@ -68,11 +68,11 @@ public class GameEngine : MonoBehaviour {
 
     /// <summary>
     /// Casts the table to SingleTable, so loading only works for a single-player table; any other
-    /// ITable makes table2 null.
+    /// ITable makes singleTable null.
     /// </summary>
     IEnumerator LoadGame() {
-        SingleTable table2 = table as SingleTable;
-        table2.PrepareTable(deck);
+        SingleTable singleTable = table as SingleTable;
+        singleTable.PrepareTable(deck);
         // tempDeck is the pool of unassigned cards; SetPile takes each saved card out of it so no
         // card lands in two piles.
         tempDeck.Clear();
@@ -82,14 +82,14 @@ public class GameEngine : MonoBehaviour {
         // The short wait lets the table finish PrepareTable before cards are placed onto piles.
         yield return new WaitForSeconds(0.1f);
         SetPile(PlayerPrefs.GetString("savePlayPile"), playPile);
-        table2.SetPile(playPile);
+        singleTable.SetPile(playPile);
 
         SetPile(PlayerPrefs.GetString("saveDiscardPile"), discardPile);
-        table2.SetPile(discardPile);
+        singleTable.SetPile(discardPile);
 
         for (int i = 0; i < players.Count; i++) {
             SetPile(PlayerPrefs.GetString("savePlayer" + i), players[i].pile);
-            table2.SetPile(players[i].pile);
+            singleTable.SetPile(players[i].pile);
         }
 
         // Saved indices must still fit the current players list; a removed player shrinks it and

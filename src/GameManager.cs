@@ -11,17 +11,17 @@ using System.Collections.Generic;
 /// </summary>
 public class GameManager : MonoBehaviour {
 	public static GameManager instance = null;
-	[HeaderAttribute("Parameters")]
+	[Header("Parameters")]
 	public int rulesPanelHeightVertical;
 	public int rulesPanelHeightHorizontal;
 
-	[HeaderAttribute("Managers")]
+	[Header("Managers")]
 	public SoundManager soundManager;
 	public EventManager eventManager;
 	public LocalizationManager localizationManager;
 	public BadWordFilter badWordFilter;
 
-    [HeaderAttribute("Links")]
+    [Header("Links")]
 	public DeckItem[] decks;
     public Sprite[] backs;
 	public Sprite[] backgrounds;
@@ -31,7 +31,7 @@ public class GameManager : MonoBehaviour {
     public Text debugText;
 	public CanvasScaler canvasScaler;
 
-	[HeaderAttribute("Panels")]
+	[Header("Panels")]
 	public PanelGameboard gameBoardPanel;
 	public PanelMainMenu mainMenuPanel;
 	public PanelCardSelection panelCS;
@@ -48,7 +48,7 @@ public class GameManager : MonoBehaviour {
 	public PanelControl firstRunPanel;
 
 
-	[HeaderAttribute("GameBoard")]
+	[Header("GameBoard")]
 	public Hand[] hands;
 	public Stack playPile;
 	public Stack discardPile;
@@ -59,7 +59,7 @@ public class GameManager : MonoBehaviour {
 	public OrderedSuitControl orderedSuitControl;
 	public PenaltyControl penaltyControl;
 
-	[HeaderAttribute("Properties")]
+	[Header("Properties")]
 	public bool isActiveGame = false;
     public bool isGameSave;
 	public RuleControl ruleControl;

@@ -218,28 +218,28 @@ public class ListedTableControl : MyMonoBehaviour
         RuleSet localRule = GameManager.instance.ruleControl.GetRuleSet();
         if (localRule.gameType == 2)
         {
-            bool has_Swap7 = false;
-            bool has_MustBeCoveredK = false;
-            bool has_Qup = false;
+            bool hasDrawTwo7 = false;
+            bool hasMustBeCovered6 = false;
+            bool hasTrumpQ = false;
             foreach (SpecialCard card in localRule.specialCards)
             {
                 if (card.rule == Key.drawAndPassNext && card.card == "7X" && card.parameter == 2)
-                    has_Swap7 = true;
+                    hasDrawTwo7 = true;
                 if (card.rule == Key.mustBeCovered && card.card == "6X")
-                    has_MustBeCoveredK = true;
+                    hasMustBeCovered6 = true;
                 if (card.rule == Key.trump && card.card == "QX")
-                    has_Qup = true;
+                    hasTrumpQ = true;
             }
-            bool has_cardRewardA = true;
+            bool hasDefaultScoreFor9 = true;
             foreach (SpecialCard card in localRule.scoreCards)
             {
                 if (card.rule == Key.scoreCard && card.card == "9X" && card.parameter != 9)
                 {
-                    has_cardRewardA = false;
+                    hasDefaultScoreFor9 = false;
                     break;
                 }
             }
-            if (has_Swap7 && has_MustBeCoveredK && has_Qup && has_cardRewardA)
+            if (hasDrawTwo7 && hasMustBeCovered6 && hasTrumpQ && hasDefaultScoreFor9)
                 return true;
         }
         return false;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Base table shared by ClientTable and CompTable; holds round state and decides which cards the
+/// Base table shared by ClientTable and SingleTable; holds round state and decides which cards the
 /// human may play. Subclasses supply turn handling, the play button and suit choice.
 /// </summary>
 public abstract class Table : MonoBehaviour, ITable
@@ -174,7 +174,7 @@ public abstract class Table : MonoBehaviour, ITable
 
     public virtual void ChangeState(bool setPlayerActive, Player queuePlayer, GameState gameState, int _nDrawCards, string _requiredSuit, string _requiredRank, bool _canTakeCard, bool _isClockwise)
     {
-      // See ClientTable and CompTable classes
+      // See ClientTable and SingleTable classes
     }
 
     /// <summary>
@@ -203,7 +203,7 @@ public abstract class Table : MonoBehaviour, ITable
 
     public virtual void EndRound(List<Player> players, GameState gameState, Player playerWinner)
     {
-      // See ClientTable and CompTable classes
+      // See ClientTable and SingleTable classes
     }
 
     /// <summary>
@@ -395,9 +395,9 @@ public abstract class Table : MonoBehaviour, ITable
     // Check player-hand cards matching rules
     bool isAvailableHumanTurn()
     {
-        foreach (CardControl hand in hands[0].cardControls)
+        foreach (CardControl cardControl in hands[0].cardControls)
         {
-            if (isCardMatch(hand.card))
+            if (isCardMatch(cardControl.card))
             {
                 return true;
             }
