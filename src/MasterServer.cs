@@ -47,8 +47,8 @@ public class MasterServer : NetworkManager {
     }
 
     void Start () {
-        btnRestart.GetComponent<Button>().onClick.AddListener(OnRestart);
-        btnStop.GetComponent<Button>().onClick.AddListener(OnStop);
+        btnRestart.onClick.AddListener(OnRestart);
+        btnStop.onClick.AddListener(OnStop);
 
         StartMaster();
         QualitySettings.vSyncCount = 2;
