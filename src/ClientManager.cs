@@ -483,8 +483,6 @@ public class ClientManager : NetworkManager
     }
     void OnReceiveMessageConfirm(NetworkMessage netmsg)
     {
-        netmsg.ReadMessage<ServerMessage.RecieveMessageConfirm>();
-
         // message is confirmed
         lastTurnMsg = null;
     }
